@@ -759,6 +759,19 @@ namespace Optimize
             return b;
         }
         /// <summary>
+        /// The centroid of every vertex but b, through which b is reflected.
+        /// </summary>
+        public double[] midPoint( int b)
+        {
+            int numElem = s[0].coord.Length;
+            double[] mid = new double[ numElem];
+            for( int i=0; i<s.Length; ++i)
+                if( i != b)
+                    for( int j=0; j<numElem; ++j)
+                        mid[ j] += s[i].coord[ j]/(s.Length-1);
+            return mid;
+        }
+        /// <summary>
         /// Every vertex but the best moves the contraction factor of the way towards it, e.g. 0.5
         /// halves each distance.
         /// </summary>

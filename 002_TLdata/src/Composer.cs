@@ -141,6 +141,20 @@ namespace TLdata
 			removeExposure(glowDataExposure);
 		}
 
+		// remove Treatment (data set) with its glow data
+		public void removeTreatment(Treatment treatment)
+		{
+			treatmentList.Remove(treatment);
+			for(int i=0; i< treatmentList.Count;i++) {
+				if(((Treatment)treatmentList[i]).exposure.Equals(treatment.exposure))
+				{
+					resetUnknowns();
+					return;
+				}
+			}
+			removeExposure(treatment.exposure);
+		}
+
 		/// <summary>
 		/// call after changing exposure.n0Param
 		/// </summary>

@@ -6,6 +6,11 @@ namespace TLdata
 	//************** Instrument ********************//
 	public class Instrument
 	{// change to public class 2005/06/02
+		/// <summary>
+		/// Indexes of paramArray: noise level, acceptance, blackbody radiation.
+		/// </summary>
+		public enum Param { NOISE = 0, CALIBRATION = 1, BACKGROUND = 2 }
+
 		public TLftn.Parameter[] paramArray;
 		//*********************************************/
 		public Instrument()

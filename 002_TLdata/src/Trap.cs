@@ -282,6 +282,23 @@ namespace TLdata
 		}
 
 
+		/// <summary>
+		/// Inverse of getKineticModelStr; any other text gives FI.
+		/// </summary>
+		public static TLftn.KineticModel getKineticModel(string str)
+		{
+			if(str.Equals(getKineticModelStr(TLftn.KineticModel.O1K)))
+				return TLftn.KineticModel.O1K;
+			else if(str.Equals(getKineticModelStr(TLftn.KineticModel.O2K)))
+				return TLftn.KineticModel.O2K;
+			else if(str.Equals(getKineticModelStr(TLftn.KineticModel.GOK)))
+				return TLftn.KineticModel.GOK;
+			else if(str.Equals(getKineticModelStr(TLftn.KineticModel.GA)))
+				return TLftn.KineticModel.GA;
+			else return TLftn.KineticModel.FI;
+		}
+
+
 		/*************************** XML ***********************/
 		public override string ToString()
 		{
@@ -309,15 +326,7 @@ namespace TLdata
 		{
 			// first, transform pram style
 			string str = ((XmlAttribute)trapElement.Attributes[0]).InnerText;
-			if(str.Equals(getKineticModelStr(TLftn.KineticModel.O1K)))
-				this.kineticModel = TLftn.KineticModel.O1K;
-			else if(str.Equals(getKineticModelStr(TLftn.KineticModel.O2K)))
-				this.kineticModel = TLftn.KineticModel.O2K;
-			else if(str.Equals(getKineticModelStr(TLftn.KineticModel.GOK)))
-				this.kineticModel = TLftn.KineticModel.GOK;
-			else if(str.Equals(getKineticModelStr(TLftn.KineticModel.GA)))
-				this.kineticModel = TLftn.KineticModel.GA;
-			else this.kineticModel = TLftn.KineticModel.FI;
+			this.kineticModel = getKineticModel(str);
 			this.setDefault(); // set default value & tag
 
 			// second, get elements

@@ -469,7 +469,7 @@ namespace TLdata {
                 double[] points;
                 DataSet tempDataSet;
                 // Heating rate
-                if (tempData.getHeatingMethod() == HeatingMethod.LINEAR) {
+                if (tempData.getHeatingMethod() == HeatingMethod.Linear) {
                     points = new double[] { 0, tempData.getTemp0(), tempData.getMeasureTime(),
                     tempData.getTemp0() + tempData.getBeta() * tempData.getMeasureTime() };
                     tempDataSet = g2D.loadDataSet(points, 2);

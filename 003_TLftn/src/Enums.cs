@@ -2,22 +2,13 @@ using System;
 
 namespace TLftn {
 	/// <summary>
-	/// m1OK, m2OK, mGOK, mGA and mFI name the kinetic models.
+	/// O1K, O2K, GOK, GA and FI name the kinetic models.
 	/// </summary>
 	public enum KineticModel {
-		m1OK,
-		m2OK,
-		mGOK,
-		mGA,
-		mFI
-	}
-
-	/// <summary>
-	/// Heating schedules available for a run.
-	/// </summary>
-	public enum HeatingMethod {
-		Random,
-		Linear,
-		QuasiLinear
+		O1K,
+		O2K,
+		GOK,
+		GA,
+		FI
 	}
 }

@@ -83,6 +83,10 @@ namespace TLftn
 		{
 		}
 
+		public virtual void setParameters(double n0, double E, double s, double R, double N, double alpha)
+		{
+		}
+
 		public virtual void setParameters(double n0, double E, double s, double R, double N, double Am, double m0, double nc0)
 		{
 		}

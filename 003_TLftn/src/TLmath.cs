@@ -70,7 +70,7 @@ namespace TLftn {
 			// Near zero, Log(1+x)/x is replaced by a series to avoid dividing by a vanishing x.
 			if (Math.Abs(x) < 0.01)
 				return Math.Exp(
-					1 - x * (0 - x * (0 - x * (0 - x * (0 - x / 6)))));
+					1 - x * (1.0 / 2 - x * (1.0 / 3 - x * (1.0 / 4 - x * (1.0 / 5 - x / 6)))));
 			else return Math.Exp(Math.Log(1 + x) / x);
 		}
 	}

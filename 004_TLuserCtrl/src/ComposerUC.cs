@@ -258,7 +258,7 @@ namespace TLuserCtrl
 			td.currTrapIndex = trapIndex;
 			td.Text = "Add Trap : " + (trapIndex + 1) + "(th) Trap";
 			if(td.ShowDialog() == DialogResult.OK) {
-				__composer.isModified = true;
+				__composer.IsModified = true;
 				__composer.resetUnknowns();
 				redrawAll();
 			} else {
@@ -508,7 +508,7 @@ namespace TLuserCtrl
 				if(col > 0 && col <= m) 
 				{ //Toggling cont
 					tc.param[col-1].isFixed = !tc.param[col-1].isFixed;
-					__composer.isModified = true;
+					__composer.IsModified = true;
 					// resetUnknowns must run after the flag flips and before redrawing, since the
 					// unknown order numbers shown in every table come from it.
 					__composer.resetUnknowns();
@@ -530,7 +530,7 @@ namespace TLuserCtrl
 			td.currTrapIndex = trapNumber;
 			td.Text = "Editing " + (trapNumber + 1) + "(th) Trap";
 			if(td.ShowDialog() == DialogResult.OK) {
-				__composer.isModified = true;
+				__composer.IsModified = true;
 				__composer.resetUnknowns();
 				redrawAll();
 			} else {
@@ -550,7 +550,7 @@ namespace TLuserCtrl
 				if(col == 1 && row != 1) 
 				{
 					__composer.instrument.paramArray[row].isFixed = !__composer.instrument.paramArray[row].isFixed;
-					__composer.isModified = true;
+					__composer.IsModified = true;
 					__composer.resetUnknowns();
 					redrawTable();
 				}	else if(col > 1) 
@@ -562,7 +562,7 @@ namespace TLuserCtrl
 					pd.Text = "Editing : Instrument - " + __composer.instrument.paramArray[row].tag;
 					if(pd.ShowDialog() == DialogResult.OK) 
 					{
-						__composer.isModified = true;
+						__composer.IsModified = true;
 						__composer.instrument.paramArray[row].setParameter(pd.param);
 						__composer.resetUnknowns();
 						redrawAll();
@@ -606,7 +606,7 @@ namespace TLuserCtrl
 					//toggling
 					if(col == 1) 
 					{
-						__composer.isModified = true;
+						__composer.IsModified = true;
 						p.isFixed = !p.isFixed;
 						__composer.resetUnknowns();
 						redrawTable();
@@ -617,7 +617,7 @@ namespace TLuserCtrl
 						pd.Text = "Edit Trap : " + (uWhichTrap+1)+ "(th) Exposure, " + (uWhichEC+1) + "(th) Trap";
 						if(pd.ShowDialog() == DialogResult.OK) 
 						{
-							__composer.isModified = true;
+							__composer.IsModified = true;
 							p.setParameter(pd.param);
 							__composer.resetUnknowns();
 							redrawAll();
@@ -641,7 +641,7 @@ namespace TLuserCtrl
 					pd.Text = "Editing : " + (row+1) + "th Unknown (" + p.tag + ")";
 					if(pd.ShowDialog() == DialogResult.OK) 
 					{
-						__composer.isModified = true;
+						__composer.IsModified = true;
 						p.setParameter(pd.param);//copy
 						__composer.resetUnknowns();
 						redrawAll();
@@ -715,7 +715,7 @@ namespace TLuserCtrl
 			tid.Text = "Data Set #" + (selectedPageNumber+1);
 			tid.treatment = tt;
 			tid.composer = __composer;
-			tid.ShowDialog();
+			if(tid.ShowDialog() == DialogResult.OK) allAdjust();
 		}
 
 		private void tsmRemoveTreatment_Click(object sender, System.EventArgs e)
@@ -738,14 +738,14 @@ namespace TLuserCtrl
 			if (__editingTreatmentUC == null) return;
 			// The glow data is taken from the inner tab selected in that data set's control, using
 			// its own selectedPageNumber.
-			TLftn.GlowData gData = (TLftn.GlowData) __editingTreatmentUC.treatment.glowDataList [__editingTreatmentUC.selectedPageNumber];
+			TLftn.GlowData gData = (TLftn.GlowData) __editingTreatmentUC.treatment.dataList [__editingTreatmentUC.selectedPageNumber];
 			TLdata.Treatment tt = (TLdata.Treatment)__composer.treatmentList[selectedPageNumber];
 			GlowDataInfoDialog gid = new GlowDataInfoDialog();
 			gid.Text = "Data Set #" + (selectedPageNumber+1) + " - Glow Data #" + (__editingTreatmentUC.selectedPageNumber + 1); 
 			gid.glowData = gData;
 			gid.treatment = tt;
 			gid.composer = __composer;
-			gid.ShowDialog();
+			if(gid.ShowDialog() == DialogResult.OK) allAdjust();
 		}
 
 		private void tsmRemoveGlowData_Click(object sender, System.EventArgs e)
@@ -757,7 +757,7 @@ namespace TLuserCtrl
 			{}
 			else 
 			{
-				TLftn.GlowData targetData = (TLftn.GlowData) __editingTreatmentUC.treatment.glowDataList [__editingTreatmentUC.selectedPageNumber];
+				TLftn.GlowData targetData = (TLftn.GlowData) __editingTreatmentUC.treatment.dataList [__editingTreatmentUC.selectedPageNumber];
 				__composer.removeData(targetData);
 				allAdjust();
 			}

@@ -328,13 +328,13 @@ namespace TLuserCtrl
 			editingTempProtocol = new TempProtocol(tempProtocol); 
 			
 			tbGlowDescription.Text = glowData.Tag;
-			if( glowData.tempData.getHeatingMethod() == HeatingMethod.CONSTANT_HEATING_RATE)
+			if( glowData.getTempData().getHeatingMethod() == HeatingMethod.Linear)
 			{
 				if (isDefinedBeta)
 				{
 					lbBetaHint.Visible = false;
 
-					tbBeta.Text = ""+ glowData.tempData.getBeta();
+					tbBeta.Text = ""+ glowData.getTempData().getBeta();
 					// A heating rate already defined by the data is shown read-only; the user
 					// cannot override it.
 					tbBeta.ReadOnly =true;

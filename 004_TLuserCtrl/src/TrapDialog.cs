@@ -61,13 +61,11 @@ namespace TLuserCtrl
 			InitializeComponent();
 			
 			cbKineticModel.Items.AddRange(new object[] {
-			                                           	Trap.getKineticModelStr(KineticModel.FOER),
-			                                           	Trap.getKineticModelStr(KineticModel.BK),
-			                                           	Trap.getKineticModelStr(KineticModel.RK),
-			                                           	Trap.getKineticModelStr(KineticModel.MAP_I),
-			                                           	Trap.getKineticModelStr(KineticModel.MAP),
-			                                           	Trap.getKineticModelStr(KineticModel.TLDIRECT_I),
-			                                           	Trap.getKineticModelStr(KineticModel.LKS)
+			                                           	Trap.getKineticModelStr(KineticModel.O1K),
+			                                           	Trap.getKineticModelStr(KineticModel.O2K),
+			                                           	Trap.getKineticModelStr(KineticModel.GOK),
+			                                           	Trap.getKineticModelStr(KineticModel.GA),
+			                                           	Trap.getKineticModelStr(KineticModel.FI)
 			                                           });
 		}
 		
@@ -257,7 +255,7 @@ namespace TLuserCtrl
 			if(editingTrap != null)
 			{
 				cbKineticModel.Enabled = true;
-				// Suppresses the LKS m0 initialisation while the combo box is only being synced to
+				// Suppresses the FI m0 initialisation while the combo box is only being synced to
 				// the trap's current model.
 				isCbKineticModelEvent = false;
 				cbKineticModel.SelectedItem = Trap.getKineticModelStr(editingTrap.kineticModel);
@@ -352,13 +350,13 @@ namespace TLuserCtrl
 				// assumes getKineticModelStr returns the same string instance each time.
 				if(cbKineticModel.SelectedItem == (object)Trap.getKineticModelStr(editingTrap.kineticModel))return;
 
-				editingTrap.changeKineticModel(Trap.getKineticModel((string)cbKineticModel.SelectedItem), editingExp);
+				editingTrap.changeKineticModel(Trap.getKineticModel((string)cbKineticModel.SelectedItem));
 				
-				if(cbKineticModel.SelectedItem == (object)Trap.getKineticModelStr(KineticModel.LKS))
+				if(cbKineticModel.SelectedItem == (object)Trap.getKineticModelStr(KineticModel.FI))
 				{
 					if(isCbKineticModelEvent)
 					{
-						// When the user switches to LKS, the sixth parameter is seeded from the
+						// When the user switches to FI, the sixth parameter is seeded from the
 						// trap's n0 and tagged m0.
 						editingTrap.param[5].setParameter(editingExp);
 						editingTrap.param[5].tag = "m0";

@@ -85,9 +85,9 @@ namespace TLuserCtrl
 				// and the extra row is the header.
 				int lspace = 15;
                 // respect glowdata number , draw each data
-				for (int jj = 0; jj < __treatment.glowDataList.Count; jj++) {
-					TLftn.GlowData g = (TLftn.GlowData) __treatment.glowDataList[jj];
-					int nData = g.numData;
+				for (int jj = 0; jj < __treatment.dataList.Count; jj++) {
+					TLftn.GlowData g = (TLftn.GlowData) __treatment.dataList[jj];
+					int nData = g.getNumData();
 
 					TabPage tp = new TabPage();
 
@@ -113,8 +113,8 @@ namespace TLuserCtrl
 					// intensity.
 					string[][] cont = new string[nData][];
 					if (nData >0) {
-						double[] tarray = g.mTimeArray;
-						double[] Iarray = g.TLintensityArray;
+						double[] tarray = g.getTime();
+						double[] Iarray = g.getIntensity();
 						for (int i = 0; i<nData; i++) {
 							cont[i] = new string[3];
 							// Rounds to one decimal place: 12.345 gives 123.95, truncated to 123,
@@ -122,7 +122,7 @@ namespace TLuserCtrl
 							cont[i][0] = "" + ((int)(tarray[i] * 10 + 0.5))/10d;
 							// The temperature is read from the profile at the measured time rather
 							// than stored with the glow data.
-							cont[i][1] = "" + ((int) ( g.tempData.getTemp(tarray[i]) * 10 + 0.5))/10d;
+							cont[i][1] = "" + ((int) ( g.getTempData().getTemp(tarray[i]) * 10 + 0.5))/10d;
 							cont[i][2] = "" + Iarray[i];
 						}
 						tb.Cont = cont;
@@ -130,7 +130,7 @@ namespace TLuserCtrl
 					
 				}
 				// With no glow data, the only tab is the editable temperature profile table.
-				if (__treatment.glowDataList.Count == 0) {
+				if (__treatment.dataList.Count == 0) {
 					tempTableRewrite();
 				}
 			}
@@ -223,7 +223,7 @@ namespace TLuserCtrl
 			for (int i = 0; i < __treatment.material.trapList.Count; i++) {
 				((TLglow)__treatment.functionList[i]).forceRecalStage();
 			}
-			__treatment.isModified = true;
+			__treatment.IsModified = true;
 			redrawAll();
 		}
 
@@ -447,6 +447,7 @@ namespace TLuserCtrl
 			// cmGraph
 			// 
 			this.cmGraph.Popup += new System.EventHandler(this.cmGraph_Popup);
+			this.graph.ContextMenu = this.cmGraph;
 			// 
 			// graph
 			// 
