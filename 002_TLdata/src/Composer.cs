@@ -613,6 +613,7 @@ namespace TLdata
 				td.setIsEditable(true);
 				exposureList.Add(exp);
 				treatmentList.Add(new Treatment(material, instrument, exp, td));
+				resetUnknowns();
 			}
 			// Exposures in the file are applied by position, and any exposures beyond that number
 			// reuse the first entry.

@@ -157,6 +157,8 @@ namespace TLuserCtrl
 			// through the property; without this copy the restored tab would be whatever index the
 			// rebuild left behind.
 			int pageNumber = __selectedPageNumber;	//if commented out, selectedIndex Problem Occurs 
+			// No page is selected while the pages are removed, so a focused page leaves cleanly.
+			tcAllData.SelectedIndex = -1;
 			tcAllData.Controls.Clear();
 			if(__composer != null)
 			{

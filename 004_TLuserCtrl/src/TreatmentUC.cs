@@ -457,7 +457,7 @@ namespace TLuserCtrl
 			this.graph.DataBackgroundColor = System.Drawing.Color.White;
 			this.graph.Location = new System.Drawing.Point(180, 0);
 			this.graph.Name = "graph";
-			this.graph.Size = new System.Drawing.Size(300, 384);
+			this.graph.Size = new System.Drawing.Size(284, 384);
 			this.graph.TabIndex = 2;
 			this.graph.MouseDown += new System.Windows.Forms.MouseEventHandler(this.graph_MouseDown);
 			this.graph.MouseMove += new System.Windows.Forms.MouseEventHandler(this.graph_MouseMove);
