@@ -25,15 +25,39 @@ namespace TLtests
 			return composerUC;
 		}
 
+		static TrapDialog Open(Composer composer, bool isEditingMode, int trapIndex)
+		{
+			TrapDialog dialog = new TrapDialog();
+			dialog.composer = composer;
+			dialog.currTreatment = (Treatment)composer.treatmentList[0];
+			dialog.isEditingMode = isEditingMode;
+			dialog.currTrapIndex = trapIndex;
+			dialog.Show();
+			return dialog;
+		}
+
+		[Fact]
+		public void RemovedTrapComesBackOnRevert()
+		{
+			Composer composer = Helpers.FittingComposer(0);
+			Parameter n0 = (Parameter)((Exposure)composer.exposureList[0]).n0List[0];
+			TrapDialog dialog = Open(composer, true, 0);
+			Helpers.Answering(() => Helpers.Field<Button>(dialog, "btRemove").PerformClick(), Helpers.OkOr("none"));
+			Assert.Equal(0, composer.material.getNumberOfTrap());
+			Assert.Empty(((Exposure)composer.exposureList[0]).n0List);
+			Helpers.Field<Button>(dialog, "btRevert").PerformClick();
+			Assert.Equal(1, composer.material.getNumberOfTrap());
+			Assert.Same(n0, ((Exposure)composer.exposureList[0]).n0List[0]);
+			Assert.Single(((Treatment)composer.treatmentList[0]).functionList);
+			dialog.Close();
+			Assert.Equal(1, composer.material.getNumberOfTrap());
+		}
+
 		[Fact]
 		public void TrapDialogListsTheFiveModelsAndCancelRemovesTheNewTrap()
 		{
 			Composer composer = Helpers.FittingComposer(0);
-			TrapDialog dialog = new TrapDialog();
-			dialog.composer = composer;
-			dialog.currTreatment = (Treatment)composer.treatmentList[0];
-			dialog.currTrapIndex = 1;
-			dialog.Show();
+			TrapDialog dialog = Open(composer, false, 1);
 			ComboBox models = Helpers.Field<ComboBox>(dialog, "cbKineticModel");
 			Assert.Equal(Enum.GetValues(typeof(KineticModel)).Cast<KineticModel>().Select(m => Trap.getKineticModelStr(m)),
 				models.Items.Cast<string>());
@@ -50,12 +74,7 @@ namespace TLtests
 		public void EditingTrapToFullIterationSeedsM0AndOkKeepsIt()
 		{
 			Composer composer = Helpers.FittingComposer(0);
-			TrapDialog dialog = new TrapDialog();
-			dialog.composer = composer;
-			dialog.currTreatment = (Treatment)composer.treatmentList[0];
-			dialog.isEditingMode = true;
-			dialog.currTrapIndex = 0;
-			dialog.Show();
+			TrapDialog dialog = Open(composer, true, 0);
 			Helpers.Field<ComboBox>(dialog, "cbKineticModel").SelectedItem = Trap.getKineticModelStr(KineticModel.FI);
 			Trap trap = (Trap)composer.material.trapList[0];
 			Assert.Equal(KineticModel.FI, trap.kineticModel);
