@@ -255,19 +255,27 @@ namespace TLmain
 			if(confirmDiscard()) newComposer();
 		}
 
-		private void tsmOpen_Click(object sender, System.EventArgs e)
+		/// <summary>
+		/// Asks for a file to read and hands it to read; a file it cannot use is refused with a
+		/// message.
+		/// </summary>
+		private void readFile(string filter, string failure, string title, Action<string> read)
 		{
-			if(!confirmDiscard()) return;
-			string path = askFile(new OpenFileDialog(), xmlFilter);
+			string path = askFile(new OpenFileDialog(), filter);
 			if(path == null) return;
 			try
 			{
-				openFile(path);
+				read(path);
 			}
 			catch(Exception ex)
 			{
-				MessageBox.Show("Cannot open " + Path.GetFileName(path) + ".\r\n\r\n" + ex.Message, "Open");
+				MessageBox.Show(failure + Path.GetFileName(path) + ".\r\n\r\n" + ex.Message, title);
 			}
+		}
+
+		private void tsmOpen_Click(object sender, System.EventArgs e)
+		{
+			if(confirmDiscard()) readFile(xmlFilter, "Cannot open ", "Open", openFile);
 		}
 
 		private void tsmSave_Click(object sender, System.EventArgs e)
@@ -290,31 +298,13 @@ namespace TLmain
 
 		private void tsmAddGlowData_Click(object sender, System.EventArgs e)
 		{
-			string path = askFile(new OpenFileDialog(),
-				"Glow data (*.txt;*.csv;*.dat;*.xml)|*.txt;*.csv;*.dat;*.xml|All files (*.*)|*.*");
-			if(path == null) return;
-			try
-			{
-				addGlowData(path);
-			}
-			catch(Exception ex)
-			{
-				MessageBox.Show("Cannot read glow data from " + Path.GetFileName(path) + ".\r\n\r\n" + ex.Message, "Add Glow Data");
-			}
+			readFile("Glow data (*.txt;*.csv;*.dat;*.xml)|*.txt;*.csv;*.dat;*.xml|All files (*.*)|*.*",
+				"Cannot read glow data from ", "Add Glow Data", path => addGlowData(path));
 		}
 
 		private void tsmLoadMaterial_Click(object sender, System.EventArgs e)
 		{
-			string path = askFile(new OpenFileDialog(), xmlFilter);
-			if(path == null) return;
-			try
-			{
-				loadMaterial(path);
-			}
-			catch(Exception ex)
-			{
-				MessageBox.Show("Cannot load a material from " + Path.GetFileName(path) + ".\r\n\r\n" + ex.Message, "Load Material");
-			}
+			readFile(xmlFilter, "Cannot load a material from ", "Load Material", loadMaterial);
 		}
 
 		private void tsmExit_Click(object sender, System.EventArgs e)
