@@ -55,5 +55,25 @@ namespace TLtests
 			Assert.Equal(start, composer.unknowns);
 			Assert.Equal(1.08, ((Trap)composer.material.trapList[0]).param[0].val, 9);
 		}
+
+		[Fact]
+		public void UnknownsOutsideTheirRangeArePenalisedAndParametersStayInRange()
+		{
+			Composer composer = Helpers.FittingComposer(0.08);
+			Trap trap = (Trap)composer.material.trapList[0];
+			OptimaDialog dialog = Dialog(composer);
+			double[] outside = (double[])composer.unknowns.Clone();
+			outside[composer.getUnknownOrder(trap.param[0])] = -0.6;
+			outside[composer.getUnknownOrder(trap.param[1])] = -0.5;
+			double[] clamped = (double[])outside.Clone();
+			clamped[composer.getUnknownOrder(trap.param[0])] = 0;
+			clamped[composer.getUnknownOrder(trap.param[1])] = 0;
+			double error = dialog.ErrorF(outside);
+			Assert.Equal(trap.param[0].minVal, trap.param[0].val, 9);
+			Assert.Equal(1, trap.param[1].val / trap.param[1].minVal, 9);
+			Assert.True(!double.IsNaN(error) && !double.IsInfinity(error), "error " + error);
+			Assert.True(error > dialog.ErrorF(clamped), "error " + error);
+			dialog.Close();
+		}
 	}
 }

@@ -414,21 +414,26 @@ namespace Optimize
         /// <summary>
         /// Values outside the range 0 to 1 add their squared distance from the range to s, and the
         /// error is scaled by 1 + 16*s*s; e.g. one value at 1.5 gives s = 0.25 and a factor of 2.
-        /// Values inside the range leave the error unchanged.
+        /// The composer is evaluated at the values clamped into 0 to 1, so each parameter stays
+        /// within its own min and max. Values inside the range leave the error unchanged.
         /// </summary>
         public double ErrorF( double[] ukn)
         {
             int numUkn = ukn.Length;
             double s = 0;
+            double[] clamped = new double[ numUkn];
             for( int i=0; i<numUkn; ++i)
+            {
                 if( ukn[ i] > 1.0)
                     s = s+ (ukn[i]-1)*(ukn[i]-1);
                 else if( ukn[i] < 0.0)
                     s = s+ ukn[i]*ukn[i];
+                clamped[ i] = Math.Min( 1.0, Math.Max( 0.0, ukn[ i]));
+            }
             double kInhibit = 1 + 16*s*s;
-            // The composer's error call also takes these values as its current parameters, so
-            // every evaluation changes composer state.
-            return kInhibit * composer.getErrWithSetPrm( ukn);
+            // The composer's error call also takes the clamped values as its current parameters,
+            // so every evaluation changes composer state.
+            return kInhibit * composer.getErrWithSetPrm( clamped);
         }
 
         private void gdGraph_Load(object sender, System.EventArgs e)
