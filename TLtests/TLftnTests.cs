@@ -63,6 +63,27 @@ namespace TLtests
 		}
 
 		[Fact]
+		public void GeneralApproximationKeepsItsTailWhereTheFirstStepOvershoots()
+		{
+			TempData tempData = new TempData(10, 300, 30);
+			TLglow glow = new TLglowGA(1e10, 0.8, 1e14, 0.1, 1e8, tempData);
+			// n falls from 3.6e7 at 0.9 s to 1.3e7 at 1.05 s
+			Assert.InRange(glow.getValue(1.0), 2.6e8, 3.1e8);
+			Assert.False(double.IsNaN(glow.getValue(30)));
+		}
+
+		[Fact]
+		public void OtherModelsFollowANewN0()
+		{
+			TempData tempData = new TempData(2, 300, 100);
+			TLglow changed = new TLglowGA2(1e9, 1.0, 1e12, 0.5, 1e11, 0.5, tempData);
+			changed.getValue(50);
+			changed.setParameters(2e9, 1.0, 1e12, 0.5, 1e11, 0.5);
+			TLglow fresh = new TLglowGA2(2e9, 1.0, 1e12, 0.5, 1e11, 0.5, tempData);
+			Assert.Equal(fresh.getValue(50), changed.getValue(50), 6);
+		}
+
+		[Fact]
 		public void ExIsContinuousWhereItsSeriesTakesOver()
 		{
 			// (1+x)^(1/x) on both sides of the series' bound 0.01.
@@ -80,6 +101,35 @@ namespace TLtests
 			Assert.Equal(HeatingMethod.Random, arbitrary.getHeatingMethod());
 			double a = linear.ft(1e12, 1.0, 50), b = arbitrary.ft(1e12, 1.0, 50);
 			Assert.InRange(b / a, 0.98, 1.02);
+		}
+
+		[Fact]
+		public void ProfileReadFromXmlUnderAnotherCultureGivesItsOwnFt()
+		{
+			TempData written = new TempData(new double[] { 0, 20.5, 50 }, new double[] { 300.5, 360, 400 });
+			TempData read = new TempData(2, 300, 100);
+			read.convertLinear2Random();
+			read.ft(1e12, 1.0, 40);
+			Parameter parameter = new Parameter(1.5, 0.5, 2.5, false);
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			XmlDocument doc = new XmlDocument();
+			try
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				doc.AppendChild(doc.CreateElement("saved"));
+				doc.DocumentElement.AppendChild(written.ToXML(doc));
+				doc.DocumentElement.AppendChild(parameter.ToXML(doc));
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+			read.setFromXML((XmlElement)doc.DocumentElement.FirstChild);
+			Parameter again = new Parameter(0);
+			again.setParameter((XmlElement)doc.DocumentElement.LastChild);
+			Assert.Equal(1.5, again.val);
+			Assert.Equal(300.5, read.getTemp(0));
+			Assert.Equal(written.ft(1e12, 1.0, 40), read.ft(1e12, 1.0, 40), 9);
 		}
 
 		[Fact]

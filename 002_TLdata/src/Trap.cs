@@ -224,7 +224,7 @@ namespace TLdata
 								param[0].val = param[0].val + 0.5;
 								break;
 							case TLftn.KineticModel.GOK: // not used
-								double val = Math.Pow(10, preTrap.param[2].val - 2.2);
+								double val = Math.Log10(preTrap.param[2].val) + 2.2;
 								if(val < param[2].minVal) val = param[2].minVal;
 								param[2].val = val;
 								break;
@@ -242,7 +242,7 @@ namespace TLdata
 								param[0].val = param[0].val + 0.5;
 								break;
 							case TLftn.KineticModel.GOK:
-								double val = Math.Pow(10, preTrap.param[2].val - 2.2);
+								double val = Math.Log10(preTrap.param[2].val) + 2.2;
 								if(val < param[2].minVal) val = param[2].minVal;
 								param[2].val = val;
 								break;

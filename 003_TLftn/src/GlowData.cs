@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Drawing;
+using System.Globalization;
 using TLgraph;
 
 namespace TLftn
@@ -276,15 +277,15 @@ namespace TLftn
 				if(xmlAttribute.Name == "dataType")
 					dataType = xmlAttribute.InnerText;
 				else if(xmlAttribute.Name == "heatingRatio")
-					beta = Convert.ToDouble(xmlAttribute.InnerText);
+					beta = Convert.ToDouble(xmlAttribute.InnerText, CultureInfo.InvariantCulture);
 				else if(xmlAttribute.Name == "tempStart")
 				{
-					tempStart = Convert.ToDouble(xmlAttribute.InnerText);
+					tempStart = Convert.ToDouble(xmlAttribute.InnerText, CultureInfo.InvariantCulture);
 					// The presence of tempStart alone marks the range as fixed.
 					isFixedRange = true;
 				}
 				else if(xmlAttribute.Name == "tempEnd")
-					tempEnd = Convert.ToDouble(xmlAttribute.InnerText);
+					tempEnd = Convert.ToDouble(xmlAttribute.InnerText, CultureInfo.InvariantCulture);
 			}
 
 			// When the caller passes null, a protocol is built from the attributes. It is handed
@@ -313,8 +314,8 @@ namespace TLftn
 					for(int i = 0; i < dataList.Count; i++)
 					{
 						XmlElement glowData = (XmlElement)dataList.Item(i);
-						tempArray[i] = Convert.ToDouble(glowData.SelectSingleNode("k").InnerText);
-						glowArray[i] = Convert.ToDouble(glowData.SelectSingleNode("i").InnerText);
+						tempArray[i] = Convert.ToDouble(glowData.SelectSingleNode("k").InnerText, CultureInfo.InvariantCulture);
+						glowArray[i] = Convert.ToDouble(glowData.SelectSingleNode("i").InnerText, CultureInfo.InvariantCulture);
 					}
 					setLinearFromTempIntensity(tempArray, glowArray);
 				}
@@ -330,9 +331,9 @@ namespace TLftn
 					for(int i = 0; i < dataList.Count; i++)
 					{
 					    XmlElement glowData = (XmlElement)dataList.Item(i);
-						timeArray[i] = Convert.ToDouble(glowData.SelectSingleNode("t").InnerText);
-						tempArray[i] = Convert.ToDouble(glowData.SelectSingleNode("k").InnerText);
-						glowArray[i] = Convert.ToDouble(glowData.SelectSingleNode("i").InnerText);
+						timeArray[i] = Convert.ToDouble(glowData.SelectSingleNode("t").InnerText, CultureInfo.InvariantCulture);
+						tempArray[i] = Convert.ToDouble(glowData.SelectSingleNode("k").InnerText, CultureInfo.InvariantCulture);
+						glowArray[i] = Convert.ToDouble(glowData.SelectSingleNode("i").InnerText, CultureInfo.InvariantCulture);
 					}
 					if(hMethod == HeatingMethod.Random)
 						setRandomFromTimeTempIntensity(timeArray, tempArray, glowArray);
@@ -358,13 +359,13 @@ namespace TLftn
 			if(tempData.getHeatingMethod() == HeatingMethod.Linear)
 			{
 				glowDataElement.SetAttribute("dataType", "temp:glow");
-				glowDataElement.SetAttribute("heatingRatio", ""+tempData.getBeta());
+				glowDataElement.SetAttribute("heatingRatio", tempData.getBeta().ToString(CultureInfo.InvariantCulture));
 
 				// fixedな最大最小温度を設定した時
 				if(tempProtocol.isFixedRange)
 				{
-					glowDataElement.SetAttribute("tempStart", ""+tempProtocol.tempStart);
-					glowDataElement.SetAttribute("tempEnd", ""+tempProtocol.tempEnd);
+					glowDataElement.SetAttribute("tempStart", tempProtocol.tempStart.ToString(CultureInfo.InvariantCulture));
+					glowDataElement.SetAttribute("tempEnd", tempProtocol.tempEnd.ToString(CultureInfo.InvariantCulture));
 				}
 
 				for(int i = 0; i < numData; i++)
@@ -376,8 +377,8 @@ namespace TLftn
 
 					// The temperature written is recomputed from tempData at each time, not the
 					// raw input value.
-					tempElement.InnerText = ""+tempData.getTemp(timeArray[i]);
-					glowElement2.InnerText = ""+TLintensity[i];
+					tempElement.InnerText = tempData.getTemp(timeArray[i]).ToString(CultureInfo.InvariantCulture);
+					glowElement2.InnerText = TLintensity[i].ToString(CultureInfo.InvariantCulture);
 
 					rowElement.AppendChild(tempElement);
 					rowElement.AppendChild(glowElement2);
@@ -387,7 +388,7 @@ namespace TLftn
 			else
 			{
 				if(tempData.getHeatingMethod() == HeatingMethod.QuasiLinear)
-					glowDataElement.SetAttribute("heatingRatio", ""+tempData.getBeta());
+					glowDataElement.SetAttribute("heatingRatio", tempData.getBeta().ToString(CultureInfo.InvariantCulture));
 
 				glowDataElement.SetAttribute("dataType", "time:temp:glow");
 				for(int i = 0; i < numData; i++)
@@ -398,10 +399,10 @@ namespace TLftn
 					XmlElement tempElement = doc.CreateElement("k");
 					XmlElement glowElement2 = doc.CreateElement("i");
 
-					timeElement.InnerText = ""+timeArray[i];
-					tempElement.InnerText = ""+tempData.getTemp(timeArray[i]);
+					timeElement.InnerText = timeArray[i].ToString(CultureInfo.InvariantCulture);
+					tempElement.InnerText = tempData.getTemp(timeArray[i]).ToString(CultureInfo.InvariantCulture);
 
-					glowElement2.InnerText = ""+TLintensity[i];
+					glowElement2.InnerText = TLintensity[i].ToString(CultureInfo.InvariantCulture);
 
 					rowElement.AppendChild(timeElement);
 					rowElement.AppendChild(tempElement);

@@ -155,20 +155,20 @@ namespace TLftn {
 				System.Xml.XmlAttribute att = paramElement.Attributes[i];
 				if (att.Name == "isFixed" && att.InnerText == "True") isTempFixed = true;
 			}
-			this.val = Convert.ToDouble(paramElement.SelectSingleNode("val").InnerText);
-			this.minVal = Convert.ToDouble(paramElement.SelectSingleNode("minVal").InnerText);
-			this.maxVal = Convert.ToDouble(paramElement.SelectSingleNode("maxVal").InnerText);
+			this.val = Convert.ToDouble(paramElement.SelectSingleNode("val").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+			this.minVal = Convert.ToDouble(paramElement.SelectSingleNode("minVal").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+			this.maxVal = Convert.ToDouble(paramElement.SelectSingleNode("maxVal").InnerText, System.Globalization.CultureInfo.InvariantCulture);
 			this.isFixed = isTempFixed;
 		}
 
 		public System.Xml.XmlElement ToXML(System.Xml.XmlDocument doc) {
 			System.Xml.XmlElement paramElement = doc.CreateElement("parameter");
 			System.Xml.XmlElement valElement = doc.CreateElement("val");
-			valElement.InnerText = "" + val;
+			valElement.InnerText = val.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			System.Xml.XmlElement minValElement = doc.CreateElement("minVal");
-			minValElement.InnerText = "" + minVal;
+			minValElement.InnerText = minVal.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			System.Xml.XmlElement maxValElement = doc.CreateElement("maxVal");
-			maxValElement.InnerText = "" + maxVal;
+			maxValElement.InnerText = maxVal.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
 			//リスト作成
 			paramElement.AppendChild(valElement);

@@ -59,7 +59,12 @@ namespace TLftn {
 					//近似値計算
 					nm[i] = nm[i - 1] + (temp - startTemp) / gp(nm[i - 1]);
 					startTemp = temp;
-					if (nm[i] <= 0) nm[i] = 0;
+					// A step past zero restarts from the last value, halved until g(n) reaches F(T),
+					// so that Newton approaches the root from below.
+					if (nm[i] <= 0) {
+						nm[i] = nm[i - 1];
+						while (gn(nm[i]) < temp) nm[i] /= 2;
+					}
 					//ニュートンラフソン反復収束法
 					int nt = 0;
 					double nmBefore;

@@ -85,10 +85,10 @@ namespace TLftn
             {
                 isChanged = true;
                 this.alpha = alpha;
-                // q is recomputed only when alpha changes. setParameters calls the base setter
-                // first, so a new n0 is already in place when this runs.
-                q = n0 * (1 - alpha) / alpha;//定数
             }
+            // q follows both n0 and alpha, so it is recomputed on every call. setParameters calls
+            // the base setter first, so a new n0 is already in place when this runs.
+            q = n0 * (1 - alpha) / alpha;//定数
         }
         /// <summary>
         /// TLarraを作る（メインルーチン）

@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections;
+using System.Globalization;
 
 namespace TLftn
 {
@@ -135,6 +136,7 @@ namespace TLftn
 			// the last.
 			measureTime = timeArray[timeArray.Length - 1] - timeArray[0];
 			Tinterval = measureTime / numTp;
+			isMadeIntArray = false;
 		}
 		
 		/// <summary>
@@ -505,9 +507,9 @@ namespace TLftn
 					XmlElement temp0Element = doc.CreateElement("temp0");
 					XmlElement measureTimeElement = doc.CreateElement("measureTime");
 					
-					betaElement.InnerText = ""+betaval;
-					temp0Element.InnerText = ""+temp0val;
-					measureTimeElement.InnerText = ""+measureTimeval;
+					betaElement.InnerText = betaval.ToString(CultureInfo.InvariantCulture);
+					temp0Element.InnerText = temp0val.ToString(CultureInfo.InvariantCulture);
+					measureTimeElement.InnerText = measureTimeval.ToString(CultureInfo.InvariantCulture);
 
 					tempDataElement.AppendChild(betaElement);
 					tempDataElement.AppendChild(temp0Element);
@@ -529,8 +531,8 @@ namespace TLftn
 						XmlElement timeElement = doc.CreateElement("t");
 						XmlElement tempElement = doc.CreateElement("k");
 
-						timeElement.InnerText = ""+timeArray[i];
-						tempElement.InnerText = ""+tempArray[i];
+						timeElement.InnerText = timeArray[i].ToString(CultureInfo.InvariantCulture);
+						tempElement.InnerText = tempArray[i].ToString(CultureInfo.InvariantCulture);
 
 						rowElement.AppendChild(timeElement);
 						rowElement.AppendChild(tempElement);
@@ -564,9 +566,9 @@ namespace TLftn
 
 			if(strHeatingMethod == ""+HeatingMethod.Linear)
 			{
-			    double beta2 = Convert.ToDouble(((XmlElement)tempDataElement.SelectSingleNode("beta")).InnerText);
-				double temp02 = Convert.ToDouble(((XmlElement)tempDataElement.SelectSingleNode("temp0")).InnerText);
-				double measureTime2 = Convert.ToDouble(((XmlElement)tempDataElement.SelectSingleNode("measureTime")).InnerText);
+			    double beta2 = Convert.ToDouble(((XmlElement)tempDataElement.SelectSingleNode("beta")).InnerText, CultureInfo.InvariantCulture);
+				double temp02 = Convert.ToDouble(((XmlElement)tempDataElement.SelectSingleNode("temp0")).InnerText, CultureInfo.InvariantCulture);
+				double measureTime2 = Convert.ToDouble(((XmlElement)tempDataElement.SelectSingleNode("measureTime")).InnerText, CultureInfo.InvariantCulture);
 
 				setTempData(beta2, temp02, measureTime2);
 			}
@@ -581,11 +583,14 @@ namespace TLftn
 				{
 
 					XmlElement doubleList = (XmlElement)dataList.Item(i);
-					timeArray[i] = Convert.ToDouble(((XmlElement)doubleList.SelectSingleNode("t")).InnerText);
-					tempArray[i] = Convert.ToDouble(((XmlElement)doubleList.SelectSingleNode("k")).InnerText);
+					timeArray[i] = Convert.ToDouble(((XmlElement)doubleList.SelectSingleNode("t")).InnerText, CultureInfo.InvariantCulture);
+					tempArray[i] = Convert.ToDouble(((XmlElement)doubleList.SelectSingleNode("k")).InnerText, CultureInfo.InvariantCulture);
 				
 				}
 				setTempData(timeArray, tempArray);
+				// A quasi-linear profile gets its fitted beta and temp0 back from the points.
+				if(strHeatingMethod == ""+HeatingMethod.QuasiLinear)
+					checkLinearity();
 			}
 
 		}
