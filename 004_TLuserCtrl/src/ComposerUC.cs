@@ -197,8 +197,8 @@ namespace TLuserCtrl
 					tUC.allAdjust();
 				}
 				// Restores the tab chosen before the rebuild. If a data set was removed and the
-				// saved index is now past the last tab, the value set here is the stored index,
-				// not a clamped one.
+				// saved index is now past the last tab, the last tab is chosen instead.
+				if(pageNumber >= __composer.treatmentList.Count) selectedPageNumber = pageNumber = __composer.treatmentList.Count - 1;
 				tcAllData.SelectedIndex = pageNumber;
 			}
 		}
@@ -570,6 +570,7 @@ namespace TLuserCtrl
 						redrawAll();
 						unknownTableRewrite();
 					}
+					pd.Dispose();
 				}
 			}
 		}
@@ -624,6 +625,7 @@ namespace TLuserCtrl
 							__composer.resetUnknowns();
 							redrawAll();
 						}
+						pd.Dispose();
 					}
 				}
 			}
@@ -648,6 +650,7 @@ namespace TLuserCtrl
 						__composer.resetUnknowns();
 						redrawAll();
 					}
+					pd.Dispose();
 				}
 			}
 		}
@@ -718,6 +721,7 @@ namespace TLuserCtrl
 			tid.treatment = tt;
 			tid.composer = __composer;
 			if(tid.ShowDialog() == DialogResult.OK) allAdjust();
+			tid.Dispose();
 		}
 
 		private void tsmRemoveTreatment_Click(object sender, System.EventArgs e)
@@ -748,6 +752,7 @@ namespace TLuserCtrl
 			gid.treatment = tt;
 			gid.composer = __composer;
 			if(gid.ShowDialog() == DialogResult.OK) allAdjust();
+			gid.Dispose();
 		}
 
 		private void tsmRemoveGlowData_Click(object sender, System.EventArgs e)

@@ -78,8 +78,10 @@ namespace TLuserCtrl
 
 		// resizing of table recalculation
 		private void Table_Resize(object sender, System.EventArgs e) {
-			// A new, blank bitmap replaces the old one and nothing redraws it, so content shows
-			// again only after Cont is set.
+			// A new, blank bitmap replaces the old one, which is released, and nothing redraws it,
+			// so content shows again only after Cont is set.
+			gOffscreen.Dispose();
+			imageOffscreen.Dispose();
 			imageOffscreen = new Bitmap(Width, Height);
 			gOffscreen = Graphics.FromImage(imageOffscreen);
 		}
@@ -170,22 +172,22 @@ namespace TLuserCtrl
 			x = 0; y = 0;
 			if (isHeading) {
 				y += ht;
-				gOffscreen.DrawLine(new Pen(Color.Blue,2),0, y, Width, y);
+				using (Pen pen = new Pen(Color.Blue,2)) gOffscreen.DrawLine(pen,0, y, Width, y);
 			}
 			x = 0;
 			if (isNumbering) {
 				x += numWidth;
-				gOffscreen.DrawLine(new Pen(Color.Blue,2),x, 0, x, Height);
+				using (Pen pen = new Pen(Color.Blue,2)) gOffscreen.DrawLine(pen,x, 0, x, Height);
 			}
 			// Vertical lines mark the right edge of each column; horizontal lines are skipped
 			// below the last row.
 			for (int k = 0; k < nc; k++) {
 				x += wt[k];
-				gOffscreen.DrawLine(new Pen(Color.Gray,1),x, 0, x, Height);
+				gOffscreen.DrawLine(Pens.Gray,x, 0, x, Height);
 			}
 			for (int j = 0; j < nr; j++) {
 				y += ht;
-				if (j < nr -1) gOffscreen.DrawLine(new Pen(Color.Gray,1),0, y, Width, y);
+				if (j < nr -1) gOffscreen.DrawLine(Pens.Gray,0, y, Width, y);
 			}
 		}
 
@@ -283,6 +285,8 @@ namespace TLuserCtrl
 				if (components != null) {
 					components.Dispose();
 				}
+				gOffscreen.Dispose();
+				imageOffscreen.Dispose();
 			}
 			base.Dispose( disposing );
 		}

@@ -427,7 +427,8 @@ namespace TLuserCtrl
 					btRemove.Enabled = true;
 					editingTrap = new Trap(trapBackup);
 					// Undoes a removal by re-inserting the backed-up trap with the original n0
-					// objects.
+					// objects, the edited one set back to its backup.
+					editingExp.setParameter(n0Backup);
 					composer.addTrap(currTrapIndex, editingTrap, trap_n0ListBackup);
 				}
 				else

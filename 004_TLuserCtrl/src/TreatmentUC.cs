@@ -338,8 +338,11 @@ namespace TLuserCtrl
 
 		// manipulation contextMenu in case that treatment form right button pushed
 		private void cmGraph_Popup(object sender, EventArgs e) {
-			// With no node under the cursor the menu keeps its old items.
-			if (deleteNodeNum == -1) return;
+			// With no node under the cursor the menu is left empty.
+			if (deleteNodeNum == -1) {
+				cmGraph.MenuItems.Clear();
+				return;
+			}
 			MenuItem mi = new MenuItem("Delete Node " + deleteNodeNum);
 			mi.Click += new EventHandler(miDeletNode_Click);
             cmGraph.MenuItems.Clear();

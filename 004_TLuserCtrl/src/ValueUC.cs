@@ -197,8 +197,9 @@ namespace TLuserCtrl {
         #region Graph drawing
         protected override void OnPaint(PaintEventArgs e) {
             Graphics dc = e.Graphics;           
-            dc.DrawLine(new Pen(Color.Blue,2),
-                (int)sp, (int)yp, (int)ep, (int)yp);
+            using (Pen pen = new Pen(Color.Blue,2))
+                dc.DrawLine(pen,
+                    (int)sp, (int)yp, (int)ep, (int)yp);
 
             // Bound markers are drawn before the value marker so the red value marker stays on top
             // when they overlap.
@@ -207,12 +208,14 @@ namespace TLuserCtrl {
             drawMarker(dc, Color.Red, true, val);     
             // The value label sits at the left edge on the track line and the title 15 pixels
             // above it.
-            dc.DrawString(getStr(val), 
-                new Font("Courier", 10,FontStyle.Regular), 
-                Brushes.Red, (float)0.0, (float)yp - 1 );
-            dc.DrawString(this.Text,
-                new Font("Courier", 10, FontStyle.Bold),
-                Brushes.Green, (float)0.0, (float)yp - 15);
+            using (Font valFont = new Font("Courier", 10,FontStyle.Regular), textFont = new Font("Courier", 10, FontStyle.Bold)) {
+                dc.DrawString(getStr(val), 
+                    valFont, 
+                    Brushes.Red, (float)0.0, (float)yp - 1 );
+                dc.DrawString(this.Text,
+                    textFont,
+                    Brushes.Green, (float)0.0, (float)yp - 15);
+            }
         }
 
         private string getStr(double val) {
@@ -230,7 +233,8 @@ namespace TLuserCtrl {
                 rect = new RectangleF(xp, (float) (yp - 10), 10, 15);
             else
                 rect = new RectangleF(xp, (float) (yp - 5), 10, 15);
-            dc.FillRectangle(new SolidBrush(col), rect);
+            using (SolidBrush brush = new SolidBrush(col))
+                dc.FillRectangle(brush, rect);
         }
 
         /// <summary>
@@ -304,7 +308,7 @@ namespace TLuserCtrl {
             // The value marker is tested first so it wins when it overlaps a bound marker. A press
             // that hits nothing leaves whichPress unchanged, which is 0 after a MouseUp.
             if( y >= yp - 10 && y <= yp + 5 &&
-                x > getPosition(val) - 5 && x < getPosition(val) + 4 ) {
+                x > getPosition(val) - 5 && x < getPosition(val) + 5 ) {
                 // whichPress: 0 none, 1 lower bound marker (minVal), 2 value, 3 upper bound marker
                 // (maxVal).
                 whichPress = 2;
