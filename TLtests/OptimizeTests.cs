@@ -44,6 +44,54 @@ namespace TLtests
 		}
 
 		[Fact]
+		public void IterateButtonChangesTheDialogOnlyOnItsThreadAndClosingStopsIt()
+		{
+			Composer composer = Helpers.FittingComposer(0.08);
+			double[] start = (double[])composer.unknowns.Clone();
+			OptimaDialog dialog = Dialog(composer);
+			Button iterate = Helpers.Field<Button>(dialog, "btIterate");
+			Label progress = Helpers.Field<Label>(dialog, "lbProgress");
+			int ui = System.Threading.Thread.CurrentThread.ManagedThreadId;
+			string elsewhere = "";
+			EventHandler check = (sender, e) => {
+				if(System.Threading.Thread.CurrentThread.ManagedThreadId != ui) elsewhere += ((Control)sender).Name + " ";
+			};
+			progress.TextChanged += check;
+			iterate.TextChanged += check;
+			iterate.PerformClick();
+			for(int i = 0; i < 3000 && iterate.Text != "Iterate"; i++)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(10);
+			}
+			Assert.Equal("100%", progress.Text);
+			Assert.Equal("", elsewhere);
+
+			iterate.PerformClick();
+			System.Threading.Thread.Sleep(50);
+			dialog.DialogResult = DialogResult.Cancel;
+			dialog.Close();
+			System.Threading.Thread.Sleep(200);
+			Assert.Equal(start, composer.unknowns);
+		}
+
+		[Fact]
+		public void SimplexStepReturnsTheBestVertexItFound()
+		{
+			Composer composer = Helpers.FittingComposer(0.08);
+			OptimaDialog dialog = Dialog(composer);
+			double[] unknowns = (double[])composer.unknowns.Clone();
+			Simplex simplex = new Simplex(unknowns, 5.0);
+			double before = double.MaxValue;
+			foreach(Vertex vertex in simplex.s)
+				before = Math.Min(before, dialog.ErrorF(vertex.coord));
+			double error = new SimplexOptima(dialog, new SimplexProtocol(0, 1)).Iterate(unknowns);
+			Assert.True(error < before, before + " -> " + error);
+			Assert.Equal(error, dialog.ErrorF(unknowns), 9);
+			dialog.Close();
+		}
+
+		[Fact]
 		public void CancelRestoresTheStartValues()
 		{
 			Composer composer = Helpers.FittingComposer(0.08);

@@ -263,11 +263,13 @@ namespace Optimize
                     {
                         minError = newError;
                         Array.Copy( coord, bestUnknowns, numElem);
-                        lbTolerate.Text = "" + minError;
+                        // The dialog's controls are changed on its own thread; Invoke waits, so
+                        // the plot shows the values set here.
+                        Invoke( (MethodInvoker)delegate { lbTolerate.Text = "" + minError; });
                         // ErrorF is called again here for its effect of setting the best values
                         // into the composer before plotting; its result is discarded.
                         ErrorF( bestUnknowns);
-                        plotGraph();
+                        Invoke( new MethodInvoker( plotGraph));
                     }
                     bool done = false;
                     k = 0;
@@ -300,7 +302,7 @@ namespace Optimize
                     if( newError < minError)
                     {
                         minError = newError;
-                        lbTolerate.Text = "" + minError;
+                        Invoke( (MethodInvoker)delegate { lbTolerate.Text = "" + minError; });
                         Array.Copy( composer.unknowns, bestUnknowns, numElem);
                     }
                 }
@@ -319,12 +321,16 @@ namespace Optimize
                 // Progress is an integer percentage, e.g. innerLoop 500 of RandomLoop 2000 gives
                 // 25.
                 int progress = 100*innerLoop/optimaProtocol.RandomLoop;
+                Invoke( (MethodInvoker)delegate {
                     pbProgress.Value = progress;
                     lbProgress.Text = "" + progress + "%";
+                });
             }
             while( innerLoop < optimaProtocol.RandomLoop && minError > optimaProtocol.Tolerance);
-            pbProgress.Value = 100;
-            lbProgress.Text = "100%";
+            Invoke( (MethodInvoker)delegate {
+                pbProgress.Value = 100;
+                lbProgress.Text = "100%";
+            });
             // Evaluating the best point last leaves the composer holding those values.
             return ErrorF( bestUnknowns);
         }
@@ -402,10 +408,11 @@ namespace Optimize
         /// Each value is moved uniformly within plus or minus half a StepSize, e.g. 0.2 gives a
         /// spread of -0.1 to +0.1.
         /// </summary>
+        // One generator for the dialog, so calls within one clock tick still get new offsets.
+        System.Random random = new System.Random();
         double[] makeRandomUnknowns( double[] seedUnknowns)
         {
             double[] trialUnknowns = new double[ seedUnknowns.Length];
-            System.Random random = new System.Random();
             for( int i=0; i<seedUnknowns.Length; ++i)
                 trialUnknowns[ i] = seedUnknowns[ i] + optimaProtocol.StepSize * (random.NextDouble()-0.5);
             return trialUnknowns;
@@ -466,7 +473,7 @@ namespace Optimize
         private void StartIteration()
         {
             Iterate();
-            btIterate.Text = "Iterate";
+            Invoke( (MethodInvoker)delegate { btIterate.Text = "Iterate"; });
             // A thread cannot be started twice, so a fresh one is prepared for the next Iterate
             // click.
             IterationThread = new System.Threading.Thread( IterationStart);
@@ -483,6 +490,9 @@ namespace Optimize
             if( IterationThread.ThreadState == System.Threading.ThreadState.Suspended)
                 IterationThread.Resume();
             IterationThread.Abort();
+            // The worker is waited for, so it no longer changes the composer below.
+            if( IterationThread.IsAlive)
+                IterationThread.Join();
             // Flags are restored before the final evaluation so the kept or discarded values are
             // set on the full parameter list.
             resetParametersFixedAttribute();
@@ -680,6 +690,8 @@ namespace Optimize
                     }
                 }
                 ++innerLoop;
+                // The step may have replaced the worst vertex with a better one than s[a].
+                a = simplex.bestVertex();
             }
             while( simplex.s[a].error > simplexProtocol.Tolerance && innerLoop < simplexProtocol.InternalLoop);
             for( int i=0; i<numElem; ++i)
