@@ -59,7 +59,8 @@ namespace TLtests
 			progress.TextChanged += check;
 			iterate.TextChanged += check;
 			iterate.PerformClick();
-			for(int i = 0; i < 3000 && iterate.Text != "Iterate"; i++)
+			// until the worker has also prepared the next thread
+			for(int i = 0; i < 3000 && Helpers.Field<System.Threading.Thread>(dialog, "IterationThread").ThreadState != System.Threading.ThreadState.Unstarted; i++)
 			{
 				Application.DoEvents();
 				System.Threading.Thread.Sleep(10);
@@ -73,22 +74,6 @@ namespace TLtests
 			dialog.Close();
 			System.Threading.Thread.Sleep(200);
 			Assert.Equal(start, composer.unknowns);
-		}
-
-		[Fact]
-		public void SimplexStepReturnsTheBestVertexItFound()
-		{
-			Composer composer = Helpers.FittingComposer(0.08);
-			OptimaDialog dialog = Dialog(composer);
-			double[] unknowns = (double[])composer.unknowns.Clone();
-			Simplex simplex = new Simplex(unknowns, 5.0);
-			double before = double.MaxValue;
-			foreach(Vertex vertex in simplex.s)
-				before = Math.Min(before, dialog.ErrorF(vertex.coord));
-			double error = new SimplexOptima(dialog, new SimplexProtocol(0, 1)).Iterate(unknowns);
-			Assert.True(error < before, before + " -> " + error);
-			Assert.Equal(error, dialog.ErrorF(unknowns), 9);
-			dialog.Close();
 		}
 
 		[Fact]

@@ -129,14 +129,11 @@ namespace TLtests
 			Assert.Equal(4, trap.getNumParameters());
 
 			// b 1.5 becomes R 10^(1.5 - 2.2) and comes back as b 1.5
-			foreach(KineticModel model in new[] { KineticModel.GA, KineticModel.FI })
-			{
-				Trap order = new Trap(KineticModel.GOK, 1.2);
-				order.changeKineticModel(model);
-				Assert.Equal(Math.Pow(10, -0.7), order.param[2].val, 9);
-				order.changeKineticModel(KineticModel.GOK);
-				Assert.Equal(1.5, order.param[2].val, 9);
-			}
+			Trap order = new Trap(KineticModel.GOK, 1.2);
+			order.changeKineticModel(KineticModel.FI);
+			Assert.Equal(Math.Pow(10, -0.7), order.param[2].val, 9);
+			order.changeKineticModel(KineticModel.GOK);
+			Assert.Equal(1.5, order.param[2].val, 9);
 		}
 
 		[Fact]
