@@ -263,13 +263,15 @@ namespace Optimize
                     {
                         minError = newError;
                         Array.Copy( coord, bestUnknowns, numElem);
-                        // The dialog's controls are changed on its own thread; Invoke waits, so
-                        // the plot shows the values set here.
-                        Invoke( (MethodInvoker)delegate { lbTolerate.Text = "" + minError; });
                         // ErrorF is called again here for its effect of setting the best values
                         // into the composer before plotting; its result is discarded.
                         ErrorF( bestUnknowns);
-                        Invoke( new MethodInvoker( plotGraph));
+                        // The dialog's controls are changed on its own thread; Invoke waits, so
+                        // the plot shows the values set here.
+                        Invoke( (MethodInvoker)delegate {
+                            lbTolerate.Text = "" + minError;
+                            plotGraph();
+                        });
                     }
                     bool done = false;
                     k = 0;
