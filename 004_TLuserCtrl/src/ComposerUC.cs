@@ -98,6 +98,14 @@ namespace TLuserCtrl
 
 		private int lspace = 15;
 
+		// The table draw handlers hand these to every cell, so they are made once.
+		private Font boldFont10 = new Font("Courier",10,FontStyle.Bold);
+		private Font boldFont9 = new Font("Courier",9,FontStyle.Bold);
+		private Font regularFont9 = new Font("Courier",9,FontStyle.Regular);
+		private Font regularFont8 = new Font("Courier",8,FontStyle.Regular);
+		private SolidBrush rowNumberBrush = new SolidBrush(Color.Black);
+		private SolidBrush valueBrush = new SolidBrush(Color.FromArgb(240,240,255));
+
 		private System.Windows.Forms.TabControl tcAllData;
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.Label lbExp;
@@ -421,19 +429,20 @@ namespace TLuserCtrl
 				// The draw handlers compare cell text to "Fix", so the text written by the rewrite
 				// methods doubles as the fixed/free flag for colouring.
 				if(tbMaterial.Cont[e.Row][e.Col] == "Fix") 
-					tbMaterial.setCellFormat(Brushes.Green,Brushes.White,new Font("Courier",10,FontStyle.Bold));
+					tbMaterial.setCellFormat(Brushes.Green,Brushes.White,boldFont10);
 				else if(tbMaterial.Cont[e.Row][e.Col] != "")
-					tbMaterial.setCellFormat(Brushes.Red,Brushes.White,new Font("Courier",10,FontStyle.Bold));
-				else tbMaterial.setCellFormat(Brushes.White,Brushes.Black,new Font("Courier",10,FontStyle.Bold));
+					tbMaterial.setCellFormat(Brushes.Red,Brushes.White,boldFont10);
+				else tbMaterial.setCellFormat(Brushes.White,Brushes.Black,boldFont10);
 			} else if(e.Col == -1 || e.Row == -1) 
 			{ //Head of Material table
-				tbMaterial.setCellFormat(Brushes.White,Brushes.Black,new Font("Courier",10,FontStyle.Bold));
+				tbMaterial.setCellFormat(Brushes.White,Brushes.Black,boldFont10);
 			} else if(e.Col == 0) 
 			{ //Row number
 				// Row numbers cycle through 11 colours starting at index 1, so trap 12 reuses the
 				// colour of trap 1.
-				tbMaterial.setCellFormat(Brushes.White,new SolidBrush(ColorSet.color[e.Row%11+1]),new Font("Courier",10,FontStyle.Bold));
-			} else tbMaterial.setCellFormat(Brushes.White,Brushes.Black,new Font("Courier",9,FontStyle.Regular));
+				rowNumberBrush.Color = ColorSet.color[e.Row%11+1];
+				tbMaterial.setCellFormat(Brushes.White,rowNumberBrush,boldFont10);
+			} else tbMaterial.setCellFormat(Brushes.White,Brushes.Black,regularFont9);
 		}
 
 		private void tbInstrument_TableDraw(object sender, TableEventArgs e)
@@ -441,15 +450,15 @@ namespace TLuserCtrl
 			if(e.Col == 1 && e.Row >= 0) 
 			{ //Fix / unknown order column of Instrument table
 				if(tbInstrument.Cont[e.Row][e.Col] == "Fix") 
-					tbInstrument.setCellFormat(Brushes.Green,Brushes.White,new Font("Courier",10,FontStyle.Bold));
-				else tbInstrument.setCellFormat(Brushes.Red,Brushes.White,new Font("Courier",10,FontStyle.Bold));
+					tbInstrument.setCellFormat(Brushes.Green,Brushes.White,boldFont10);
+				else tbInstrument.setCellFormat(Brushes.Red,Brushes.White,boldFont10);
 			} else if(e.Col == -1 || e.Row == -1) 
 			{ //Head of Instrument table
-				tbInstrument.setCellFormat(Brushes.White,Brushes.Black,new Font("Courier",10,FontStyle.Bold));
+				tbInstrument.setCellFormat(Brushes.White,Brushes.Black,boldFont10);
 			} else if(e.Col == 0) 
 			{
-				tbInstrument.setCellFormat(Brushes.White,Brushes.Black,new Font("Courier",9,FontStyle.Bold));
-			} else tbInstrument.setCellFormat(Brushes.White,Brushes.Black,new Font("Courier",8,FontStyle.Regular));
+				tbInstrument.setCellFormat(Brushes.White,Brushes.Black,boldFont9);
+			} else tbInstrument.setCellFormat(Brushes.White,Brushes.Black,regularFont8);
 		}
 
 		private void tbExposure_TableDraw(object sender, TableEventArgs e)
@@ -457,22 +466,22 @@ namespace TLuserCtrl
 			if(e.Col == 1 && e.Row >= 0) 
 			{ //Fix / unknown order column of Exposure table
 				if(tbExposure.Cont[e.Row][e.Col] == "Fix") 
-					tbExposure.setCellFormat(Brushes.Green,Brushes.White,new Font("Courier",10,FontStyle.Bold));
-				else tbExposure.setCellFormat(Brushes.Red,Brushes.White,new Font("Courier",10,FontStyle.Bold));
+					tbExposure.setCellFormat(Brushes.Green,Brushes.White,boldFont10);
+				else tbExposure.setCellFormat(Brushes.Red,Brushes.White,boldFont10);
 			} else if(e.Col == -1 || e.Col == 0 || e.Row == -1) 
 			{ //Head of Exposure table
-				tbExposure.setCellFormat(Brushes.White,Brushes.Black,new Font("Courier",10,FontStyle.Bold));
-			} else tbExposure.setCellFormat(Brushes.White,Brushes.Black,new Font("Courier",8,FontStyle.Regular));
+				tbExposure.setCellFormat(Brushes.White,Brushes.Black,boldFont10);
+			} else tbExposure.setCellFormat(Brushes.White,Brushes.Black,regularFont8);
 		}
 
 		private void tbUnknown_TableDraw(object sender, TableEventArgs e)
 		{
 			if(e.Row == -1) 
 			{ //Head of table
-				tbUnknown.setCellFormat(Brushes.White,Brushes.Black,new Font("Courier",9,FontStyle.Bold));
+				tbUnknown.setCellFormat(Brushes.White,Brushes.Black,boldFont9);
 			} else if(e.Col == -1) 
 			{ //Row number
-				tbUnknown.setCellFormat(Brushes.Red,Brushes.White,new Font("Courier",9,FontStyle.Bold));
+				tbUnknown.setCellFormat(Brushes.Red,Brushes.White,boldFont9);
 			} else 
 			{
 				// The cells hold text from getStr, so they are parsed back with the current
@@ -484,16 +493,16 @@ namespace TLuserCtrl
 				// above its maximum marks the value and max cells red.
 				if(val <= minVal && (e.Col == 0 || e.Col == 1)) 
 				{
-					tbUnknown.setCellFormat(Brushes.White,Brushes.Red,new Font("Courier",9,FontStyle.Regular));
+					tbUnknown.setCellFormat(Brushes.White,Brushes.Red,regularFont9);
 				} else if(val >= maxVal && (e.Col == 1 || e.Col == 2)) 
 				{
-					tbUnknown.setCellFormat(Brushes.White,Brushes.Red,new Font("Courier",9,FontStyle.Regular));
+					tbUnknown.setCellFormat(Brushes.White,Brushes.Red,regularFont9);
 				}	else if(e.Col == 0 || e.Col == 2) 
 				{
-					tbUnknown.setCellFormat(Brushes.White,Brushes.Black,new Font("Courier",9,FontStyle.Regular));
+					tbUnknown.setCellFormat(Brushes.White,Brushes.Black,regularFont9);
 				} else
-					tbUnknown.setCellFormat(new SolidBrush(Color.FromArgb(240,240,255)),
-						Brushes.Black,new Font("Courier",9,FontStyle.Regular));
+					tbUnknown.setCellFormat(valueBrush,
+						Brushes.Black,regularFont9);
 			}
 		}
 
@@ -780,6 +789,11 @@ namespace TLuserCtrl
 			if(disposing && components != null)
 			{
 				components.Dispose();
+			}
+			if(disposing)
+			{
+				boldFont10.Dispose(); boldFont9.Dispose(); regularFont9.Dispose(); regularFont8.Dispose();
+				rowNumberBrush.Dispose(); valueBrush.Dispose();
 			}
 			base.Dispose(disposing);
 		}
