@@ -6,7 +6,7 @@ using TLdata;
 
 namespace TLuserCtrl {
 	/// <summary>
-	/// Edits the description of a data set's exposure and shows its heating and glow curves.
+	/// Edits the description of a data set's exposure and shows its heating and its number of glow curves.
 	/// The caller sets treatment and composer before showing it; OK writes the text back.
 	/// </summary>
 	public class TreatmentInfoDialog : System.Windows.Forms.Form {
