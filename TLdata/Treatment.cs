@@ -330,12 +330,12 @@ namespace TLdata {
             g2D.detachAxes();
 
             g2D.setMarkers(new Markers(997));
-            this.xAxis = g2D.createAxis(5);
+            this.xAxis = g2D.createAxis(Axis.BOTTOM);
             xAxis.setTitleText("Time (sec)");
             xAxis.setTitleFont(new Font("TimesRoman", 13, System.Drawing.FontStyle.Bold));
             xAxis.setLabelFont(new Font("Helvetica", 10, System.Drawing.FontStyle.Regular));
 
-            yAxis = g2D.createAxis(2);
+            yAxis = g2D.createAxis(Axis.LEFT);
             yAxis.setTitleText("TL Intensity");
             yAxis.isDrawMinorGrid = true;           // grid line 출력
             yAxis.setTitleFont(new Font("TimesRoman", 13, System.Drawing.FontStyle.Bold));
@@ -345,7 +345,7 @@ namespace TLdata {
 
             // temperature graph
             if(this.showTempGraph) {
-                yAxisR = g2D.createAxis(3);
+                yAxisR = g2D.createAxis(Axis.RIGHT);
                 yAxisR.setTitleText("Temperature (K)");
                 yAxisR.setTitleFont(new Font("TimesRoman", 13, System.Drawing.FontStyle.Bold));
                 yAxisR.setLabelColor(Color.Red);

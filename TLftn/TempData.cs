@@ -607,7 +607,7 @@ namespace TLftn
 		public double ft(double s, double E, double time)
 		{
 			// This is E / k, with k the Boltzmann constant in eV/K, so the result is in kelvin.
-			double duringBeta = E/8.61738641488e-05;
+			double duringBeta = E/TLmath.BoltzmanConst;
 			switch(heatingMethod)
 			{
 				case HeatingMethod.Linear:

@@ -233,7 +233,7 @@ namespace TLuserCtrl
 			ArrayList alist = __treatment.getGraph().getAxisList();
 			Axis ax = null;
 			for (int i = 0; i<alist.Count; i++) {
-				if (((Axis) alist[i]).getAxisPos() == 5) {
+				if (((Axis) alist[i]).getAxisPos() == Axis.BOTTOM) {
 					ax = (Axis) alist[i];
 					break;
 				}
@@ -251,7 +251,7 @@ namespace TLuserCtrl
 			ArrayList alist = __treatment.getGraph().getAxisList();
 			Axis ax = null;
 			for (int i =0; i < alist.Count; i++) {
-				if (((Axis) alist[i]).getAxisPos() == 3) {
+				if (((Axis) alist[i]).getAxisPos() == Axis.RIGHT) {
 					ax = (Axis) alist[i];
 					break;
 				}
