@@ -26,19 +26,19 @@ namespace TLftn {
 		/// Eight-panel closed Newton-Cotes rule over [startV, endV], using nine samples.
 		/// </summary>
 		private static double intBmExp(double startV, double endV) {
-			double v6 = (endV - startV) / 8;
-			double v0 = bmExp(startV + 0 * v6);
-			double v1 = bmExp(startV + 1 * v6);
-			double v2 = bmExp(startV + 2 * v6);
-			double v3 = bmExp(startV + 3 * v6);
-			double v4 = bmExp(startV + 4 * v6);
-			double v5 = bmExp(startV + 5 * v6);
-			double v6_ = bmExp(startV + 6 * v6);
-			double v7 = bmExp(startV + 7 * v6);
+			double h = (endV - startV) / 8;
+			double v0 = bmExp(startV + 0 * h);
+			double v1 = bmExp(startV + 1 * h);
+			double v2 = bmExp(startV + 2 * h);
+			double v3 = bmExp(startV + 3 * h);
+			double v4 = bmExp(startV + 4 * h);
+			double v5 = bmExp(startV + 5 * h);
+			double v6 = bmExp(startV + 6 * h);
+			double v7 = bmExp(startV + 7 * h);
 			double v8 = bmExp(endV);
 
-			return v6 * 4 / 14175 * (989 * v0 + 5888 * v1 - 928 * v2 + 10496 * v3 - 4540 * v4
-				+ 989 * v8 + 5888 * v7 - 928 * v6_ + 10496 * v5);
+			return h * 4 / 14175 * (989 * v0 + 5888 * v1 - 928 * v2 + 10496 * v3 - 4540 * v4
+				+ 989 * v8 + 5888 * v7 - 928 * v6 + 10496 * v5);
 		}
 		/// <summary>
 		/// Integral of exp(-1/t) from 0 to tau, read from a cumulative table of 1200 steps of

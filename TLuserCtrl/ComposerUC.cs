@@ -588,8 +588,8 @@ namespace TLuserCtrl
 		{
 			int col = e.Col;
 			int row = e.Row;
-			int uWhichTrap = 0;
 			int uWhichEC = 0;
+			int uWhichTrap = 0;
 			bool foundEC = false;
 			if(col >= 1) 
 			{
@@ -604,8 +604,8 @@ namespace TLuserCtrl
 					{
 						if(myCount++ == row) 
 						{
-							uWhichTrap = ij;
-							uWhichEC = jk;
+							uWhichEC = ij;
+							uWhichTrap = jk;
 							foundEC = true;
 							break;
 						}
@@ -614,7 +614,7 @@ namespace TLuserCtrl
 				}
 				if(foundEC) 
 				{
-					TLftn.Parameter p = (TLftn.Parameter)((TLftn.Exposure)__composer.exposureList[uWhichTrap]).n0List[uWhichEC];
+					TLftn.Parameter p = (TLftn.Parameter)((TLftn.Exposure)__composer.exposureList[uWhichEC]).n0List[uWhichTrap];
 					//toggling
 					if(col == 1) 
 					{
@@ -626,7 +626,7 @@ namespace TLuserCtrl
 					{
 						ParamDialog pd = new ParamDialog();
 						pd.param = new TLftn.Parameter(p);
-						pd.Text = "Edit Trap : " + (uWhichTrap+1)+ "(th) Exposure, " + (uWhichEC+1) + "(th) Trap";
+						pd.Text = "Edit Trap : " + (uWhichEC+1)+ "(th) Exposure, " + (uWhichTrap+1) + "(th) Trap";
 						if(pd.ShowDialog() == DialogResult.OK) 
 						{
 							__composer.IsModified = true;
