@@ -665,12 +665,12 @@ namespace Optimize
 
                 if( reflected.error < simplex.s[a].error)
                 {
-                    Vertex exapnded = new Vertex( reflected);
-                    Coord.expand( mid, exapnded.coord, simplexProtocol.ExpFactor);
-                    exapnded.error = optima.ErrorF( exapnded.coord);
+                    Vertex expanded = new Vertex( reflected);
+                    Coord.expand( mid, expanded.coord, simplexProtocol.ExpFactor);
+                    expanded.error = optima.ErrorF( expanded.coord);
                     // Ties keep the expanded point, which moves further.
-                    if( exapnded.error <= reflected.error)
-                        simplex.s[b] = exapnded;
+                    if( expanded.error <= reflected.error)
+                        simplex.s[b] = expanded;
                     else
                         simplex.s[b] = reflected;
                 }

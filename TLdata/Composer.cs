@@ -441,7 +441,7 @@ namespace TLdata
 			string str = "Instrument\r\n" + instrument;
 			str += "Material\r\n" + material;
 			str += "Exposure\r\n";
-			for(int i=0; i<exposureList.Count; i++) str += (TLftn.Exposure)exposureList[i];
+			for(int i=0; i<exposureList.Count; i++) str += exposureList[i];
 			return str;
 		}
 

@@ -98,7 +98,7 @@ namespace TLdata
 			if(comment!="")
 				str += "Comment : " + comment + "\r\n";
 			for(int i=0; i< trapList.Count; i++) {
-				str += "Trap" + i + "\r\n" + (Trap)trapList[i];
+				str += "Trap" + i + "\r\n" + trapList[i];
 			}
 			return str;
 		}

@@ -325,7 +325,7 @@ namespace TLdata
 		public void setFromXML(XmlElement trapElement)
 		{
 			// first, transform pram style
-			string str = ((XmlAttribute)trapElement.Attributes[0]).InnerText;
+			string str = trapElement.Attributes[0].InnerText;
 			this.kineticModel = getKineticModel(str);
 			this.setDefault(); // set default value & tag
 

@@ -69,7 +69,7 @@ namespace TLftn
 		{
 			string result = "";
 			for(int i = 0; i < n0List.Count; i++)
-				result += (Parameter)n0List[i];
+				result += n0List[i];
 			return result;
 		}
 

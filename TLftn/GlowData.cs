@@ -193,10 +193,10 @@ namespace TLftn
 		private void calcAverage()
 		{
 			// An empty intensity array makes the average 0/0, which is NaN.
-			double total = 00;
+			double total = 0;
 			for(int i = 0; i < TLintensity.Length; i++)
 			{
-				total += (double)TLintensity[i];
+				total += TLintensity[i];
 			}
 
 			average = total / TLintensity.Length;

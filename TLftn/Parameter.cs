@@ -122,13 +122,11 @@ namespace TLftn {
 		}
 
 		public override string ToString() {
-			string strTemp;
 			string isFixedStr = isFixed ? "Fixed" : "Iter";
 			string isLogScaleStr = isLogScale ? "Log" : "Linear";
 			// Tab-separated line read back by setParameter(string): tag, mode, value, min, max,
 			// scale.
-			strTemp = tag + "\t" + isFixedStr + "\t" + val + "\t" + minVal + "\t" + maxVal + "\t" + isLogScaleStr + "\r\n";
-			return strTemp;
+			return tag + "\t" + isFixedStr + "\t" + val + "\t" + minVal + "\t" + maxVal + "\t" + isLogScaleStr + "\r\n";
 		}
 		//こんどは読み込みのためにStringから変数を作成
 

@@ -499,17 +499,13 @@ namespace TLftn
 			switch(heatingMethod)
 			{
 				case HeatingMethod.Linear:
-					double betaval = beta;
-					double temp0val = temp0;
-					double measureTimeval = measureTime;
-
 					XmlElement betaElement = doc.CreateElement("beta");
 					XmlElement temp0Element = doc.CreateElement("temp0");
 					XmlElement measureTimeElement = doc.CreateElement("measureTime");
 					
-					betaElement.InnerText = betaval.ToString(CultureInfo.InvariantCulture);
-					temp0Element.InnerText = temp0val.ToString(CultureInfo.InvariantCulture);
-					measureTimeElement.InnerText = measureTimeval.ToString(CultureInfo.InvariantCulture);
+					betaElement.InnerText = beta.ToString(CultureInfo.InvariantCulture);
+					temp0Element.InnerText = temp0.ToString(CultureInfo.InvariantCulture);
+					measureTimeElement.InnerText = measureTime.ToString(CultureInfo.InvariantCulture);
 
 					tempDataElement.AppendChild(betaElement);
 					tempDataElement.AppendChild(temp0Element);
@@ -518,21 +514,17 @@ namespace TLftn
 
 				case HeatingMethod.Random:
 				case HeatingMethod.QuasiLinear:
-					double[] timeArray = new double[dataList.Count];
-					double[] tempArray = new double[dataList.Count];
 					for(int i = 0; i < dataList.Count; i++)
 					{
 						PointD pointD = (PointD)dataList[i];
-						timeArray[i] = pointD.X;
-						tempArray[i] = pointD.Y;
 
 						XmlElement rowElement = doc.CreateElement("data");
 
 						XmlElement timeElement = doc.CreateElement("t");
 						XmlElement tempElement = doc.CreateElement("k");
 
-						timeElement.InnerText = timeArray[i].ToString(CultureInfo.InvariantCulture);
-						tempElement.InnerText = tempArray[i].ToString(CultureInfo.InvariantCulture);
+						timeElement.InnerText = pointD.X.ToString(CultureInfo.InvariantCulture);
+						tempElement.InnerText = pointD.Y.ToString(CultureInfo.InvariantCulture);
 
 						rowElement.AppendChild(timeElement);
 						rowElement.AppendChild(tempElement);

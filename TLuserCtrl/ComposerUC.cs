@@ -261,7 +261,7 @@ namespace TLuserCtrl
 			// The new trap is attached in the context of the data set on the currently selected
 			// tab, so at least one data set must exist; the Add Trap link is hidden when there is
 			// none.
-			td.currTreatment = (TLdata.Treatment)__composer.treatmentList[__selectedPageNumber];;
+			td.currTreatment = (TLdata.Treatment)__composer.treatmentList[__selectedPageNumber];
 			// The new trap goes after the existing ones, so its index equals the current trap
 			// count and the title shows that count plus one.
 			int trapIndex = __composer.material.getNumberOfTrap();

@@ -69,20 +69,17 @@ namespace TLuserCtrl {
 		/// Slider drags write straight into param as they happen, before OK or Cancel is pressed.
 		/// </summary>
 		private void vsParam_ValChange(object sender, ValChangeEventArgs e) {
-			double val = e.Val;
-			param.val = val;
+			param.val = e.Val;
 			tbVal.Text = String.Format("{0,5:E}", param.val);
 		}
 
 		private void vsParam_MinValChange(object sender, ValChangeEventArgs e) {
-			double val = e.Val;
-			param.minVal = val;
+			param.minVal = e.Val;
 			tbMinVal.Text = String.Format("{0,5:E}", param.minVal);
 		}
 
 		private void vsParam_MaxValChange(object sender, ValChangeEventArgs e) {
-			double val = e.Val;
-			param.maxVal = val;
+			param.maxVal = e.Val;
 			tbMaxVal.Text = String.Format("{0,5:E}", param.maxVal);
 		}
 
@@ -296,7 +293,7 @@ namespace TLuserCtrl {
 			this.vsParam.Name = "vsParam";
 			this.vsParam.Size = new System.Drawing.Size(504, 32);
 			this.vsParam.TabIndex = 25;
-			this.vsParam.UpperVal = 1410065408;
+			this.vsParam.UpperVal = 10000000000D;
 			this.vsParam.Val = 100000;
 			this.vsParam.MinValChange += new ValueUC.MinValChangeHandler(this.vsParam_MinValChange);
 			this.vsParam.MaxValChange += new ValueUC.MaxValChangeHandler(this.vsParam_MaxValChange);

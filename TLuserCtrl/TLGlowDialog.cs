@@ -309,7 +309,7 @@ namespace TLuserCtrl
 				// An exposure shared by several treatments lists every data set that uses it. The
 				// match is by reference, so an equal but separate Exposure is not counted.
 				for (int i = 0; i < composer.treatmentList.Count; i++)
-					if ((object)(Exposure)composer.exposureList[exp] == (object)((Treatment)composer.treatmentList[i]).exposure)
+					if (composer.exposureList[exp] == ((Treatment)composer.treatmentList[i]).exposure)
 						str = str + "Data Set " + (i+1) + " ";
 				descriptionStr[exp] = ((Exposure)composer.exposureList[exp]).tag;
 				obj[exp] = "#" + (exp+1) + " : " + str + " - " + descriptionStr[exp];

@@ -262,13 +262,8 @@ namespace TLuserCtrl
 		}
 
 		private void Table_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
-			int x = e.X;
-			int y = e.Y;
-			
-			Point p =  getRowCol(x, y);
-			int i = p.X;
-			int j = p.Y;
-			OnTableClick(new TableEventArgs(i, j));
+			Point p =  getRowCol(e.X, e.Y);
+			OnTableClick(new TableEventArgs(p.X, p.Y));
 		}
 
 		#region Component Designer generated code

@@ -219,7 +219,7 @@ namespace TLuserCtrl
 				ArrayList exposureList = composer.exposureList;
 
 				for(int exp = 0; exp < exposureList.Count; exp++)
-					trap_n0ListBackup.Add((Parameter)((Exposure)exposureList[exp]).n0List[currTrapIndex]);
+					trap_n0ListBackup.Add(((Exposure)exposureList[exp]).n0List[currTrapIndex]);
 			}
 			else
 			{
@@ -336,7 +336,7 @@ namespace TLuserCtrl
 			{	
 				// Relies on every slot up to the sender being filled. A null slot before the
 				// sender would throw here.
-				if(vsArray[i].Equals((ValueUC)sender))return i;
+				if(vsArray[i].Equals(sender))return i;
 			}
 			return -1;
 		}

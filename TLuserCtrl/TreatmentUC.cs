@@ -210,7 +210,7 @@ namespace TLuserCtrl
 			tb.Cols = 3;
 			tb.Rows = dataDim;
 			tb.numWidth = 28;
-			tb.ColWidth = new float[] {1.1f,(float) 1.5,(float) 2};
+			tb.ColWidth = new float[] {1.1f,1.5f,2f};
 			tb.Head = new string[] {"sec", "K", "I"};
 			tb.Location = new System.Drawing.Point(0,30);
 			tb.Size = new Size(155, (dataDim + 1) * lspace);

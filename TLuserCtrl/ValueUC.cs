@@ -211,10 +211,10 @@ namespace TLuserCtrl {
             using (Font valFont = new Font("Courier", 10,FontStyle.Regular), textFont = new Font("Courier", 10, FontStyle.Bold)) {
                 dc.DrawString(getStr(val), 
                     valFont, 
-                    Brushes.Red, (float)0.0, (float)yp - 1 );
+                    Brushes.Red, 0f, (float)yp - 1 );
                 dc.DrawString(this.Text,
                     textFont,
-                    Brushes.Green, (float)0.0, (float)yp - 15);
+                    Brushes.Green, 0f, (float)yp - 15);
             }
         }
 
