@@ -471,7 +471,7 @@ namespace TLdata
 			XmlNodeList tList = composerElement.SelectNodes("treatment");
 			for(int i=0; i<tList.Count; i++ ) {
 				XmlElement tElement = (XmlElement)tList.Item(i);
-				int expostureIndex = Convert.ToInt32(tElement.GetAttribute("exposureID"));
+				int exposureIndex = Convert.ToInt32(tElement.GetAttribute("exposureID"));
 				TLftn.TempData tempData = new TLftn.TempData(tempProtocol);
 				XmlElement tempDataEl = (XmlElement)tElement.SelectSingleNode("tempData");
 				// When tempDat is null, there is no use in XML
@@ -482,7 +482,7 @@ namespace TLdata
 				
 				// The index comes from the file and is not range-checked, so an index with no
 				// exposure behind it throws here.
-				Treatment tm = new Treatment(material, instrument, (TLftn.Exposure)exposureList[expostureIndex], tempData);
+				Treatment tm = new Treatment(material, instrument, (TLftn.Exposure)exposureList[exposureIndex], tempData);
 				treatmentList.Add(tm);
 			}
 
@@ -516,7 +516,7 @@ namespace TLdata
 		/// Exposure and treatment IDs are list positions, so they match what setFromXML expects. An
 		/// exposure not found in the list is written as 999.
 		/// </summary>
-		public XmlElement ToXML(XmlDocument doc, bool writePeakDatail)
+		public XmlElement ToXML(XmlDocument doc, bool writePeakDetail)
 		{
 			XmlElement elem = doc.CreateElement("composer");
 			elem.SetAttribute("tag", tag);
@@ -543,7 +543,7 @@ namespace TLdata
 
 				XmlElement tElement;
 				// If no include peak, don't write
-				if(writePeakDatail) tElement = tm.ToXML(doc);
+				if(writePeakDetail) tElement = tm.ToXML(doc);
 				else tElement = doc.CreateElement("treatment");
 				
 				tElement.SetAttribute("treatmentID", ""+i);

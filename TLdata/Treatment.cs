@@ -496,7 +496,7 @@ namespace TLdata {
             }
 
             // 그래프 출력 준비
-            g2D.PrefareGraphicBuffer();
+            g2D.PrepareGraphicBuffer();
         }
     }
 }

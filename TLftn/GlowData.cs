@@ -511,7 +511,7 @@ namespace TLftn
 				yAxisR.attachDataSet(dataSet);
 			}	
 				
-			g2D.PrefareGraphicBuffer();
+			g2D.PrepareGraphicBuffer();
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace TLgraph
 {
 	/// <summary>
 	/// The charting control: data sets drawn against a bottom axis and a left and a right axis.
-	/// PrefareGraphicBuffer lays out and draws the whole chart into an offscreen buffer that
+	/// PrepareGraphicBuffer lays out and draws the whole chart into an offscreen buffer that
 	/// painting shows.
 	/// </summary>
 	public class Graph2D : System.Windows.Forms.UserControl
@@ -83,7 +83,7 @@ namespace TLgraph
 		/// Lays out the axes for the control's present size and draws the chart into a new
 		/// buffer, which the next paint shows.
 		/// </summary>
-		public void PrefareGraphicBuffer()
+		public void PrepareGraphicBuffer()
 		{
 			drawBuffer();
 			Invalidate();

@@ -27,7 +27,7 @@ namespace TLtests
 			}
 			x.attachDataSet(temperature);
 			right.attachDataSet(temperature);
-			graph.PrefareGraphicBuffer();
+			graph.PrepareGraphicBuffer();
 
 			Bitmap buffer = Helpers.Field<Bitmap>(graph, "buffer");
 			double sx = 0, sy = 0, n = 0;

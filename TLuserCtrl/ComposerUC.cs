@@ -120,7 +120,7 @@ namespace TLuserCtrl
 		private System.Windows.Forms.ContextMenuStrip cmsOnTreatmentTab;
 		private System.Windows.Forms.ToolStripMenuItem tsmShowTreatmentinfo;
 		private System.Windows.Forms.ToolStripMenuItem tsmRemoveTreatment;
-		private System.Windows.Forms.ContextMenuStrip cmsOnGlowDataTap;
+		private System.Windows.Forms.ContextMenuStrip cmsOnGlowDataTab;
 		private System.Windows.Forms.ToolStripMenuItem tsmShowGlowDataInfo;
 		private System.Windows.Forms.ToolStripMenuItem tsmRemoveGlowData;
 		private System.Windows.Forms.ToolStripMenuItem tsmSaveGlowData;
@@ -216,7 +216,7 @@ namespace TLuserCtrl
 			// Remembered so the glow data menu items act on the data set whose graph area was
 			// right-clicked, not necessarily the selected tab.
 			__editingTreatmentUC = (TreatmentUC)sender;
-			cmsOnGlowDataTap.Show(__editingTreatmentUC, e.Location);
+			cmsOnGlowDataTab.Show(__editingTreatmentUC, e.Location);
 		}
 		
 		public void setGraphViewProtocol()
@@ -815,13 +815,13 @@ namespace TLuserCtrl
 			this.cmsOnTreatmentTab = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.tsmShowTreatmentinfo = new System.Windows.Forms.ToolStripMenuItem();
 			this.tsmRemoveTreatment = new System.Windows.Forms.ToolStripMenuItem();
-			this.cmsOnGlowDataTap = new System.Windows.Forms.ContextMenuStrip(this.components);
+			this.cmsOnGlowDataTab = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.tsmSaveGlowData = new System.Windows.Forms.ToolStripMenuItem();
 			this.tsmShowGlowDataInfo = new System.Windows.Forms.ToolStripMenuItem();
 			this.tsmRemoveGlowData = new System.Windows.Forms.ToolStripMenuItem();
 			this.panel1.SuspendLayout();
 			this.cmsOnTreatmentTab.SuspendLayout();
-			this.cmsOnGlowDataTap.SuspendLayout();
+			this.cmsOnGlowDataTab.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// tcAllData
@@ -987,15 +987,15 @@ namespace TLuserCtrl
 			this.tsmRemoveTreatment.Text = "Remove Data Set";
 			this.tsmRemoveTreatment.Click += new System.EventHandler(this.tsmRemoveTreatment_Click);
 			// 
-			// cmsOnGlowDataTap
+			// cmsOnGlowDataTab
 			// 
-			this.cmsOnGlowDataTap.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.cmsOnGlowDataTab.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
 				this.tsmSaveGlowData,
 				this.tsmShowGlowDataInfo,
 				this.tsmRemoveGlowData});
-			this.cmsOnGlowDataTap.Name = "cmsOnGlowDataTap";
-			this.cmsOnGlowDataTap.ShowImageMargin = false;
-			this.cmsOnGlowDataTap.Size = new System.Drawing.Size(201, 92);
+			this.cmsOnGlowDataTab.Name = "cmsOnGlowDataTab";
+			this.cmsOnGlowDataTab.ShowImageMargin = false;
+			this.cmsOnGlowDataTab.Size = new System.Drawing.Size(201, 92);
 			// 
 			// tsmSaveGlowData
 			// 
@@ -1030,7 +1030,7 @@ namespace TLuserCtrl
 			this.panel1.ResumeLayout(false);
 			this.panel1.PerformLayout();
 			this.cmsOnTreatmentTab.ResumeLayout(false);
-			this.cmsOnGlowDataTap.ResumeLayout(false);
+			this.cmsOnGlowDataTab.ResumeLayout(false);
 			this.ResumeLayout(false);
 		}
 	}

@@ -16,7 +16,7 @@ namespace TLuserCtrl
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.Button btRevert;
 		private System.Windows.Forms.Button btRemove;
-		private System.Windows.Forms.Panel plVauleUC;
+		private System.Windows.Forms.Panel plValueUC;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.ComboBox cbKineticModel;
 		private System.Windows.Forms.Button btCancel;
@@ -75,7 +75,7 @@ namespace TLuserCtrl
 			this.panel1 = new System.Windows.Forms.Panel();
 			this.btRevert = new System.Windows.Forms.Button();
 			this.btRemove = new System.Windows.Forms.Button();
-			this.plVauleUC = new System.Windows.Forms.Panel();
+			this.plValueUC = new System.Windows.Forms.Panel();
 			this.label1 = new System.Windows.Forms.Label();
 			this.cbKineticModel = new System.Windows.Forms.ComboBox();
 			this.btCancel = new System.Windows.Forms.Button();
@@ -88,7 +88,7 @@ namespace TLuserCtrl
 			// 
 			this.panel1.Controls.Add(this.btRevert);
 			this.panel1.Controls.Add(this.btRemove);
-			this.panel1.Controls.Add(this.plVauleUC);
+			this.panel1.Controls.Add(this.plValueUC);
 			this.panel1.Controls.Add(this.label1);
 			this.panel1.Controls.Add(this.cbKineticModel);
 			this.panel1.Controls.Add(this.btCancel);
@@ -123,16 +123,16 @@ namespace TLuserCtrl
 			this.btRemove.UseVisualStyleBackColor = false;
 			this.btRemove.Click += new System.EventHandler(this.btRemove_Click);
 			// 
-			// plVauleUC
+			// plValueUC
 			// 
-			this.plVauleUC.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+			this.plValueUC.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.plVauleUC.AutoScroll = true;
-			this.plVauleUC.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.plVauleUC.Location = new System.Drawing.Point(2, 32);
-			this.plVauleUC.Name = "plVauleUC";
-			this.plVauleUC.Size = new System.Drawing.Size(495, 160);
-			this.plVauleUC.TabIndex = 17;
+			this.plValueUC.AutoScroll = true;
+			this.plValueUC.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.plValueUC.Location = new System.Drawing.Point(2, 32);
+			this.plValueUC.Name = "plValueUC";
+			this.plValueUC.Size = new System.Drawing.Size(495, 160);
+			this.plValueUC.TabIndex = 17;
 			// 
 			// label1
 			// 
@@ -243,7 +243,7 @@ namespace TLuserCtrl
 		{
 			// Old sliders are removed and disposed before new ones are built for the current
 			// model's parameter count.
-			plVauleUC.Controls.Clear();
+			plValueUC.Controls.Clear();
 			
 			for(int i = 0; i < 8; i++)
 				if(vsArray[i] != null) 
@@ -273,7 +273,7 @@ namespace TLuserCtrl
 					vsArray[i].ValChange +=new ValueUC.ValChangeHandler(vsArray_ValChange);
 					vsArray[i].MaxValChange +=new ValueUC.MaxValChangeHandler(vsArray_MaxValChange);
 					
-					plVauleUC.Controls.AddRange(new System.Windows.Forms.Control[] {
+					plValueUC.Controls.AddRange(new System.Windows.Forms.Control[] {
 					vsArray[i]});
 				}
 				vsArray[0].setParameter(editingExp);  

@@ -344,7 +344,7 @@ namespace TLuserCtrl
 				return;
 			}
 			MenuItem mi = new MenuItem("Delete Node " + deleteNodeNum);
-			mi.Click += new EventHandler(miDeletNode_Click);
+			mi.Click += new EventHandler(miDeleteNode_Click);
             cmGraph.MenuItems.Clear();
 
 			if ( cmGraph.SourceControl == graph) {
@@ -355,7 +355,7 @@ namespace TLuserCtrl
 		}
 
 		//delete Node from ContextMenu
-		private void miDeletNode_Click(object sender, EventArgs e) {
+		private void miDeleteNode_Click(object sender, EventArgs e) {
 			// deleteNodeNum is the value from the last mouse move before the menu opened.
 			__treatment.tempData.deleteNode(deleteNodeNum);
 			adjustForTempValueChange();
